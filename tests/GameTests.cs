@@ -165,7 +165,7 @@ public class GameTests
         Assert.Equal(Enumerable.Range(0, 60).Reverse().Select(seconds => seconds > 9 ? "0:" + seconds : "0:0" + seconds), shown);
     }
 
-    // also the game over as soon as every button with a positive score is destroyed
+    // also the game over as soon as every button with a positive score is destroyed, which leaves them destroyed
     [Fact]
     public void J8_Score()
     {
@@ -181,6 +181,8 @@ public class GameTests
         Assert.Equal("", Top);
         Play("wait 0.2");
         Assert.Equal(("GAME OVER", "SCORE: 10"), (Top, Bottom));
+        Play("wait 0.1");
+        Assert.Equal("destroyed", Shows(1));
     }
 
     [Fact]

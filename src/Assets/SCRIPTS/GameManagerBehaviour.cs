@@ -263,7 +263,7 @@ public class GameManagerBehaviour : MonoBehaviour
             }
         }
 
-        if(allButtonsDestroyed) {
+        if(allButtonsDestroyed && currState == GameManagerBehaviour.GAME_STATE) {
             enterState(GameManagerBehaviour.GAME_OVER_STATE);
         }
     }

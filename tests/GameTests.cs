@@ -46,14 +46,14 @@ public class GameTests
     }
 
     [Fact]
-    public void J1_TitleScreen()
+    public void TitleScreen()
     {
         string buttons = string.Concat(Enumerable.Range(1, 16).Select(button => " " + button + ":default"));
         Assert.Equal("screen: \"OUT OF CONTROLLER\" \"KEEP YOUR GAMEPAD ALIVE FOR 1 MINUTE\" music: menuMusic buttons:" + buttons, output.ToString().Trim());
     }
 
     [Fact]
-    public void J2_GamepadButtons()
+    public void GamepadButtons()
     {
         StartRound();
         for(int i = 0; i < 12; i++) {
@@ -68,7 +68,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J3_StartRound()
+    public void ReleaseOfAnyInputStartsTheRound()
     {
         foreach(string input in Scene.inputs) {
             scene = new Scene(output = new StringWriter());
@@ -80,7 +80,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J4_Haunting()
+    public void Haunting()
     {
         StartRound();
         scene.gameManager.hauntingProbability = 1;
@@ -103,7 +103,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J5_SavingAButton()
+    public void SavingAButton()
     {
         StartRound();
         scene.buttons[3].haunt();
@@ -124,7 +124,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J6_Destruction()
+    public void Destruction()
     {
         StartRound();
         scene.buttons[9].haunt();
@@ -152,7 +152,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_Countdown()
+    public void Countdown()
     {
         StartRound();
         List<string> shown = new List<string> {Bottom};
@@ -167,7 +167,7 @@ public class GameTests
 
     // also the game over as soon as every button with a positive score is destroyed, which leaves them destroyed
     [Fact]
-    public void J8_Score()
+    public void Score()
     {
         StartRound();
         foreach(ButtonBehaviour button in scene.buttons) {
@@ -186,7 +186,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_GameOver()
+    public void GameOver()
     {
         StartRound();
         Play("wait 58.9");
@@ -204,7 +204,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J10_PlayAgain()
+    public void PlayAgain()
     {
         StartRound();
         Play("wait 57");

@@ -57,7 +57,7 @@ public class Scene
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if(words.Length == 2 && words[0] == "wait" && float.TryParse(words[1], out float seconds)) {
-            for(int frames = Mathf.RoundToInt(seconds * 60); frames > 0; frames--) {
+            for(int frames = Mathf.RoundToInt(seconds / Time.deltaTime); frames > 0; frames--) {
                 Frame(null, null);
             }
         } else if(words.Length == 2 && words[0] == "down" && inputs.Contains(words[1])) {

@@ -48,7 +48,7 @@ public class GameTests
     [Fact]
     public void TitleScreen()
     {
-        string buttons = string.Concat(Enumerable.Range(1, 16).Select(button => " " + button + ":default"));
+        string buttons = string.Concat(Enumerable.Range(1, scene.buttons.Length).Select(button => " " + button + ":default"));
         Assert.Equal("screen: \"OUT OF CONTROLLER\" \"KEEP YOUR GAMEPAD ALIVE FOR 1 MINUTE\" music: menuMusic buttons:" + buttons, output.ToString().Trim());
     }
 
@@ -56,13 +56,13 @@ public class GameTests
     public void GamepadButtons()
     {
         StartRound();
-        for(int i = 0; i < 12; i++) {
+        for(int i = 0; i < Scene.inputs.Length; i++) {
             Play("down " + Scene.inputs[i]);
             Assert.Equal("pressed", Shows(i + 1));
             Assert.Equal(i >= 8 ? "pressed" : "default", Shows(i >= 8 ? i + 5 : 13));
             Assert.Equal(new[] {"pressed"}, Sounds());
             Play("up " + Scene.inputs[i]);
-            Assert.All(Enumerable.Range(1, 16), button => Assert.Equal("default", Shows(button)));
+            Assert.All(Enumerable.Range(1, scene.buttons.Length), button => Assert.Equal("default", Shows(button)));
             Assert.Equal(new[] {"released"}, Sounds());
         }
     }
@@ -85,7 +85,7 @@ public class GameTests
         StartRound();
         scene.gameManager.hauntingProbability = 1;
         Play("wait 0.02");
-        Assert.InRange(Enumerable.Range(1, 16).Single(button => Shows(button) == "haunted"), 1, 12);
+        Assert.InRange(Enumerable.Range(1, scene.buttons.Length).Single(button => Shows(button) == "haunted"), 1, Scene.inputs.Length);
         Assert.Equal(new[] {"haunted"}, Sounds());
     }
 
@@ -148,7 +148,7 @@ public class GameTests
             scene.buttons[i].haunt();
         }
         Play("wait 3.1");
-        Assert.All(Enumerable.Range(1, 16), button => Assert.Equal(button <= 8 ? "destroyed" : "default", Shows(button)));
+        Assert.All(Enumerable.Range(1, scene.buttons.Length), button => Assert.Equal(button <= 8 ? "destroyed" : "default", Shows(button)));
     }
 
     [Fact]
@@ -216,7 +216,7 @@ public class GameTests
         Assert.Equal(("GAME OVER", "destroyed", "destroyed"), (Top, Shows(9), Shows(13)));
         Play("wait 0.6", "down A", "up A");
         Assert.Equal(("OUT OF CONTROLLER", "KEEP YOUR GAMEPAD ALIVE FOR 1 MINUTE"), (Top, Bottom));
-        Assert.All(Enumerable.Range(1, 16), button => Assert.Equal("default", Shows(button)));
+        Assert.All(Enumerable.Range(1, scene.buttons.Length), button => Assert.Equal("default", Shows(button)));
         Play("down A", "up A");
         Assert.Equal("0:59", Bottom);
         Play("wait 59.1");
